@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Vuforia;
 using UnityEngine.UI;
+using Image = UnityEngine.UI.Image;
 using cn.sharerec;
 
 /// <summary>
