@@ -98,6 +98,7 @@ public class GameCollion : MonoBehaviour
 		button_Animation =canvas.Find("MainPanel/Right").GetComponent<Animation>();
 		button_REC = mainPanle.Find("Right/btn_REC").GetComponent<Image>();
 		button_Language = mainPanle.Find("Right/btn_Language").GetComponent<Image>();
+		button_Lock = mainPanle.Find("Right/btn_Lock").GetComponent<Image>();
 		timeText = mainPanle.Find("Buttom/Text").GetComponent<Text> ();
 		Logo = canvas.Find ("Logo");
 		arCamera = GameObject.Find("ARCamera").transform;
@@ -280,6 +281,7 @@ public class GameCollion : MonoBehaviour
 			isRecCanStop = false;
 			button_REC.sprite = beginorstopImages [1];
 			ShareREC.StartRecorder ();
+			StartCoroutine (RECmaxTime ());
 		} 
 		else 
 		{
@@ -418,8 +420,6 @@ public class GameCollion : MonoBehaviour
 	{
 		if (!islock) {
 			islock = true;
-			// button_Lock is never assigned in this class, so this relies on it being set
-			// elsewhere before Lock is called.
 			button_Lock.sprite = lock_unlock [1];
 		} else //解锁了
 		{

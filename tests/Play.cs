@@ -28,3 +28,24 @@ static class Play
 
     public static T Get<T>(string path) => Find(path).GetComponent<T>();
 }
+
+static class Card
+{
+    // A camera picture of the given size, written where the host's "camera" command reads it.
+    public static string Picture(int width = 64, int height = 48)
+    {
+        var path = Path.Combine(Application.persistentDataPath, $"picture{width}x{height}.png");
+        using (var file = File.Create(path))
+            new StbImageWriteSharp.ImageWriter().WritePng(new byte[width * height * 3], width, height, StbImageWriteSharp.ColorComponents.RedGreenBlue, file);
+        return path;
+    }
+
+    // All four corners in view, the card tracked, and (unless left out) a picture in the camera.
+    public static void Read(string card, bool picture = true)
+    {
+        Play.Do("frames 1");
+        for (int i = 1; i <= 4; i++) Play.Do($"visible {card}/Corner{i} on");
+        if (picture) Play.Do("camera " + Picture());
+        Play.Do($"track {card} TRACKED", "frames 3");
+    }
+}

@@ -72,6 +72,7 @@ namespace UnityEngine
         public void SetMatrix(string property, Matrix4x4 value) => values[property] = value;
         public Color GetColor(string property) => values.TryGetValue(property, out var v) ? (Color)v : new Color(1, 1, 1);
         public float GetFloat(string property) => values.TryGetValue(property, out var v) ? (float)v : 0;
+        public Matrix4x4 GetMatrix(string property) => values.TryGetValue(property, out var v) ? (Matrix4x4)v : Matrix4x4.identity;
         public Texture mainTexture { get => values.TryGetValue("_MainTex", out var v) ? (Texture)v : null; set => SetTexture("_MainTex", value); }
 
         public override string ToString() => $"material={name} colour={GetColor("_Color")} texture=" +
