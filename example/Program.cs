@@ -73,6 +73,7 @@ public static class Host
         var go = new GameObject(name);
         go.transform.SetParent(parent?.transform);
         go.transform.localPosition = position;
+        go.transform.localRotation = Quaternion.identity;
         return go;
     }
 

@@ -194,6 +194,7 @@ public class CamAround : MonoBehaviour
             RaycastHit hit;
             if (Input.GetTouch(0).phase == TouchPhase.Began)
             {
+                oldPosition = touch.position;
                 // A tap counts only if it both begins and ends on a collider tagged "Model".
                 if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit, 20000) && hit.collider.tag == "Model")
                 {
