@@ -18,7 +18,7 @@ namespace UnityEngine
         internal static AsyncOperation pendingAsync;
         static List<Routine> routines = new List<Routine>();
         static List<(float time, Object obj)> delayed = new List<(float, Object)>();
-        public static int frameCount;
+        internal static int frameCount;
         public static bool quit;
 
         class Routine

@@ -15,7 +15,7 @@ namespace UnityEngine
     }
 
     public enum KeyCode { A, D, E, Q, S, W, Escape }
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Stationary, Ended }
 
     public struct Touch
     {
