@@ -17,7 +17,9 @@ public static class Host
     {
         Start(args.Length > 0 ? args[0] : "AR_test");
         string line;
-        while (!Engine.quit && (line = Console.ReadLine()) != null) Run(line);
+        while (!Engine.quit && (line = Console.ReadLine()) != null)
+            try { Run(line); }
+            catch (Exception e) { Console.WriteLine($"cannot run \"{line}\": {e.Message}"); }
     }
 
     public static void Start(string scene)
