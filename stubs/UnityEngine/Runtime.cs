@@ -133,21 +133,30 @@ namespace UnityEngine
         public void Unload(bool unloadAllLoadedObjects) { }
     }
 
-    /// <summary>Stored in prefs.txt under persistentDataPath, one key=value a line.</summary>
+    /// <summary>Stored in prefs.txt under persistentDataPath, one key=value a line; read once a folder, written on each set.</summary>
     public static class PlayerPrefs
     {
         static string File => Path.Combine(Application.persistentDataPath, "prefs.txt");
+        static string readFrom;
+        static Dictionary<string, string> prefs;
 
-        static Dictionary<string, string> Read() => !System.IO.File.Exists(File) ? new Dictionary<string, string>() :
-            System.IO.File.ReadAllLines(File).Where(l => l.Contains('=')).ToDictionary(l => l.Split('=')[0], l => l.Substring(l.IndexOf('=') + 1));
+        static Dictionary<string, string> Read()
+        {
+            if (readFrom != File)
+            {
+                readFrom = File;
+                prefs = !System.IO.File.Exists(File) ? new Dictionary<string, string>() :
+                    System.IO.File.ReadAllLines(File).Where(l => l.Contains('=')).ToDictionary(l => l.Split('=')[0], l => l.Substring(l.IndexOf('=') + 1));
+            }
+            return prefs;
+        }
 
         public static string GetString(string key) => Read().TryGetValue(key, out var v) ? v : "";
         public static float GetFloat(string key) => float.TryParse(GetString(key), NumberStyles.Float, CultureInfo.InvariantCulture, out var f) ? f : 0;
 
         public static void SetFloat(string key, float value)
         {
-            var prefs = Read();
-            prefs[key] = value.ToString(CultureInfo.InvariantCulture);
+            Read()[key] = value.ToString(CultureInfo.InvariantCulture);
             Directory.CreateDirectory(Application.persistentDataPath);
             System.IO.File.WriteAllLines(File, prefs.Select(p => p.Key + "=" + p.Value));
         }
