@@ -156,9 +156,10 @@ public class CameraImageAccess : MonoBehaviour {
                 {
                     m_CanCapture = false;
                     transform.localScale = Vector3.one;
-                    // Unregisters the frame format once a frame has been painted, until the next
-                    // Go call.
+                    // Unregisters the frame format once a frame has been painted; the next update
+                    // registers it again.
                     CameraDevice.Instance.SetFrameFormat(m_PixelFormat, false);
+                    m_RegisteredFormat = false;
                     //新起粒子
                     GameObject obj = (GameObject)Instantiate(Resources.Load("NewEffect"), transform.root.position, Quaternion.identity);
                     audioSource.Stop();

@@ -150,6 +150,7 @@ public class CameraImageAccess_Child : MonoBehaviour {
                     m_CanCapture = false;
                     transform.localScale = Vector3.one;
                     CameraDevice.Instance.SetFrameFormat(m_PixelFormat, false);
+                    m_RegisteredFormat = false;
                     //新起粒子
                     GameObject obj = (GameObject)Instantiate(Resources.Load("NewEffect"), transform.root.position, Quaternion.identity);
                     audioSource.Stop();

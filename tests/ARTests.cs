@@ -30,6 +30,8 @@ public class ARTests
         Assert.NotNull(GameObject.Find("NewEffect(Clone)"));
         Play.Do("frames 180");
         Assert.Null(GameObject.Find("NewEffect(Clone)"));
+        Play.Do("camera " + Card.Picture(80, 40), "click card1/TruePos/Bus Go", "frames 1");
+        Assert.Equal((40, 80), (material.mainTexture.width, material.mainTexture.height));
     }
 
     [Fact]
@@ -53,6 +55,8 @@ public class ARTests
         Assert.NotNull(Material("card2/TruePos/Dragon/Body").mainTexture);
         Assert.NotNull(Material("card2/TruePos/Dragon/Tail").mainTexture);
         Assert.Contains("[audio] Directional light plays Dragon_SKL", Play.Output);
+        Play.Do("camera " + Card.Picture(80, 40), "click card2/TruePos/Dragon Go", "frames 1");
+        Assert.Equal(80, Material("card2/TruePos/Dragon/Tail").mainTexture.width);
     }
 
     // Landscape turns the picture a quarter; the wider of picture and screen decides the scaled axis.
