@@ -65,6 +65,7 @@ public class CameraImageAccess : MonoBehaviour {
                 else
                 {
                 
+                    Destroy(mCameraTexture);
                     mCameraTexture = new Texture2D(image.Width, image.Height, TextureFormat.RGB24, false);
                     
                     // Fill the texture with data from the image
@@ -101,6 +102,7 @@ public class CameraImageAccess : MonoBehaviour {
                             }
                         }
                         tex.Apply();
+                        Destroy(mCameraTexture);
                         mCameraTexture = tex;
                     }
                     #endregion

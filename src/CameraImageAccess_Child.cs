@@ -68,6 +68,7 @@ public class CameraImageAccess_Child : MonoBehaviour {
                 
                     // A 1x1 texture is created here; CopyToTexture is relied on to resize it to
                     // the image size.
+                    Destroy(mCameraTexture);
                     mCameraTexture = new Texture2D(1, 1, TextureFormat.RGB24, false);
                     
                     // Fill the texture with data from the image
