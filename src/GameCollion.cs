@@ -285,12 +285,11 @@ public class GameCollion : MonoBehaviour
 		} 
 		else 
 		{
-			// While the 4-second lock is active, the sprite stays on "recording" but Stop is still
-			// called.
+			// While the 4-second lock is active, a tap does nothing.
 			if (isRecCanStop) {
 				button_REC.sprite = beginorstopImages [0];
+				Stop ();
 			}
-			Stop ();
 		}
     }
 

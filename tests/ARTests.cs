@@ -162,16 +162,13 @@ public class ARTests
         Assert.Contains("[ShareREC] share opened: 神笔涂鸦", Play.Output);
     }
 
-    // During the lock a stop still stops, but the button keeps showing the recording.
     [Fact]
     public void TheStopButtonIsLockedForTheFirstSeconds()
     {
         Play.Start("AR_test");
         Play.Do("frames 1", "click \"Directional light\" BeginShareREC_or_Stop", "frames 100", "click \"Directional light\" BeginShareREC_or_Stop");
-        Assert.Equal(("btn_REC_stop", false), (Sprite("btn_REC"), ShareREC.recording));
-        Play.Do("frames 200", "click \"Directional light\" BeginShareREC_or_Stop", "click \"Directional light\" BeginShareREC_or_Stop", "frames 200");
-        Assert.True(ShareREC.recording);
-        Play.Do("click \"Directional light\" BeginShareREC_or_Stop");
+        Assert.Equal(("btn_REC_stop", true), (Sprite("btn_REC"), ShareREC.recording));
+        Play.Do("frames 200", "click \"Directional light\" BeginShareREC_or_Stop");
         Assert.Equal(("btn_REC_begin", false), (Sprite("btn_REC"), ShareREC.recording));
     }
 
