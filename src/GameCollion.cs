@@ -43,6 +43,7 @@ public class GameCollion : MonoBehaviour
 	private bool canQuit = false;
 	private float QuitTimer = 0f;
 	private bool isRecCanStop = true;
+	private Coroutine recMaxTime;
 	public Sprite[] beginorstopImages;
 	public Sprite[] language;
 	private bool isCH = true;
@@ -281,13 +282,14 @@ public class GameCollion : MonoBehaviour
 			isRecCanStop = false;
 			button_REC.sprite = beginorstopImages [1];
 			ShareREC.StartRecorder ();
-			StartCoroutine (RECmaxTime ());
+			recMaxTime = StartCoroutine (RECmaxTime ());
 		} 
 		else 
 		{
 			// While the 4-second lock is active, a tap does nothing.
 			if (isRecCanStop) {
 				button_REC.sprite = beginorstopImages [0];
+				StopCoroutine (recMaxTime);
 				Stop ();
 			}
 		}
@@ -296,6 +298,7 @@ public class GameCollion : MonoBehaviour
     IEnumerator RECmaxTime()
     {
 		yield return new WaitForSeconds (20f);
+		button_REC.sprite = beginorstopImages [0];
         Stop ();
     }
 

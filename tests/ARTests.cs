@@ -158,8 +158,11 @@ public class ARTests
         Play.Do("frames 895");
         Assert.True(ShareREC.recording);
         Play.Do("frames 10");
-        Assert.False(ShareREC.recording);
+        Assert.Equal(("btn_REC_begin", false), (Sprite("btn_REC"), ShareREC.recording));
         Assert.Contains("[ShareREC] share opened: 神笔涂鸦", Play.Output);
+        // A recording stopped by hand leaves no limit behind to cut the next one short.
+        Play.Do("click \"Directional light\" BeginShareREC_or_Stop", "frames 300", "click \"Directional light\" BeginShareREC_or_Stop", "click \"Directional light\" BeginShareREC_or_Stop", "frames 800");
+        Assert.True(ShareREC.recording);
     }
 
     [Fact]

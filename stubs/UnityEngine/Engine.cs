@@ -126,8 +126,10 @@ namespace UnityEngine
             r.stack.Push(routine);
             routines.Add(r);
             Step(r);
-            return new Coroutine();
+            return new Coroutine { routine = r };
         }
+
+        internal static void StopCoroutine(Coroutine c) => routines.Remove((Routine)c.routine);
 
         static void Resume(Func<Routine, bool> phase)
         {

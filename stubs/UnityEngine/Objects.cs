@@ -144,6 +144,7 @@ namespace UnityEngine
         internal bool awoken, started;
         public static void print(object message) => Debug.Log(message);
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
+        public void StopCoroutine(Coroutine routine) => Engine.StopCoroutine(routine);
     }
 
     public class Transform : Component
@@ -217,7 +218,7 @@ namespace UnityEngine
     }
 
     public class YieldInstruction { }
-    public class Coroutine : YieldInstruction { }
+    public class Coroutine : YieldInstruction { internal object routine; }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
     public sealed class WaitForSeconds : YieldInstruction
