@@ -195,6 +195,7 @@ public class CamAround : MonoBehaviour
             if (Input.GetTouch(0).phase == TouchPhase.Began)
             {
                 oldPosition = touch.position;
+                beginTagIsModel = false;
                 // A tap counts only if it both begins and ends on a collider tagged "Model".
                 if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit, 20000) && hit.collider.tag == "Model")
                 {
@@ -246,8 +247,7 @@ public class CamAround : MonoBehaviour
                         hit.collider.GetComponent<Animation>().CrossFadeQueued("ST", 0.5f, QueueMode.PlayNow);
                         //DE和ST融合         blend DE and ST
                         hit.collider.GetComponent<Animation>().CrossFadeQueued("DE", 0.5f, QueueMode.CompleteOthers);
-                        // Cleared only when an Animation is found. A tap ending on a model without
-                        // one leaves the flag set.
+                        // Cleared here once the clips start, and again when the next touch begins.
                         beginTagIsModel = false;
                     }
 
