@@ -248,7 +248,7 @@ namespace Vuforia
             }
 
             thisModel.transform.localPosition = Vector3.zero;
-            thisModel.transform.localRotation = new Quaternion(0, 0, 0, 0);
+            thisModel.transform.localRotation = Quaternion.identity;
             thisModel.tag = "Model";
             thisModel.name = bundle.assetBundle.mainAsset.name;
             GameCollion.gc.nowModel = thisModel;
