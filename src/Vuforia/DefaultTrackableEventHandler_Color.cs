@@ -254,6 +254,7 @@ namespace Vuforia
             GameCollion.gc.nowModel = thisModel;
             // Unload(false) frees the bundle but keeps the instantiated model and its assets.
             bundle.assetBundle.Unload(false);
+            bundle.Dispose();
            
         }
         #endregion 

@@ -110,7 +110,7 @@ namespace UnityEngine
     }
 
     /// <summary>Reads an asset bundle from Assets/StreamingAssets, where the app's "!/assets/" path points.</summary>
-    public class WWW : YieldInstruction
+    public class WWW : YieldInstruction, IDisposable
     {
         public AssetBundle assetBundle { get; }
         public bool isDone => true;
@@ -123,6 +123,9 @@ namespace UnityEngine
             try { assetBundle = new AssetBundle { mainAsset = AssetBundle.reader(Path.GetFileNameWithoutExtension(file)) }; }
             finally { Engine.loading = false; }
         }
+
+        // Nothing to release here: the bundle's bytes are not kept.
+        public void Dispose() { }
     }
 
     public class AssetBundle : Object
