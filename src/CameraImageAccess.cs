@@ -34,6 +34,14 @@ public class CameraImageAccess : MonoBehaviour {
         // The model stays invisible until a camera frame has been applied to it.
         transform.localScale = Vector3.zero;
 	}
+    void OnDestroy()
+    {
+        VuforiaBehaviour vb = (VuforiaBehaviour)FindObjectOfType(typeof(VuforiaBehaviour));
+        if (vb)
+        {
+            vb.UnregisterTrackablesUpdatedCallback(OnTrackablesUpdated);
+        }
+    }
     
 
 	/// <summary>

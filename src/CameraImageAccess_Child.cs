@@ -39,6 +39,14 @@ public class CameraImageAccess_Child : MonoBehaviour {
         }
         transform.localScale = Vector3.zero;
 	}
+    void OnDestroy()
+    {
+        VuforiaBehaviour vb = (VuforiaBehaviour)FindObjectOfType(typeof(VuforiaBehaviour));
+        if (vb)
+        {
+            vb.UnregisterTrackablesUpdatedCallback(OnTrackablesUpdated);
+        }
+    }
     
 
 	public void OnTrackablesUpdated()

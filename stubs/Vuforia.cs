@@ -92,11 +92,11 @@ namespace Vuforia
         List<Action> callbacks = new List<Action>();
 
         public void RegisterTrackablesUpdatedCallback(Action callback) => callbacks.Add(callback);
+        public void UnregisterTrackablesUpdatedCallback(Action callback) => callbacks.Remove(callback);
 
-        // Each frame while the camera runs; a destroyed script's callback is dropped.
+        // Each frame while the camera runs.
         void Update()
         {
-            callbacks.RemoveAll(c => c.Target is UnityEngine.Object o && !o);
             if (CameraDevice.Instance.started)
                 foreach (var callback in callbacks.ToList()) callback();
         }

@@ -177,6 +177,7 @@ namespace UnityEngine
                 go.transform.parentTransform?.children.Remove(go.transform);
                 objects.Remove(go);
                 kept.Remove(go);
+                foreach (var b in go.components.OfType<MonoBehaviour>().Where(b => b.awoken)) Call(b, "OnDestroy");
                 foreach (var c in go.components) c.destroyed = true;
             }
             else if (obj is Component c) c.gameObject.components.Remove(c);
