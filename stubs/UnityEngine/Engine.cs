@@ -135,7 +135,7 @@ namespace UnityEngine
         {
             foreach (var r in routines.ToList())
             {
-                if (r.owner.destroyed || r.owner.gameObject.destroyed) { routines.Remove(r); continue; }
+                if (r.owner.destroyed) { routines.Remove(r); continue; }
                 if (routines.Contains(r) && phase(r) && Ready(r)) Step(r);
             }
         }

@@ -193,9 +193,7 @@ namespace UnityEngine
                 var t = box.transform;
                 var inverse = Quaternion.Inverse(t.rotation);
                 var scale = t.lossyScale;
-                Vector3 o = inverse * (ray.origin - t.position), d = inverse * ray.direction;
-                o = new Vector3(o.x / scale.x, o.y / scale.y, o.z / scale.z) - box.center;
-                d = new Vector3(d.x / scale.x, d.y / scale.y, d.z / scale.z);
+                Vector3 o = Transform.Divide(inverse * (ray.origin - t.position), scale) - box.center, d = Transform.Divide(inverse * ray.direction, scale);
                 float near = 0, far = maxDistance;
                 float[] oa = { o.x, o.y, o.z }, da = { d.x, d.y, d.z }, half = { box.size.x / 2, box.size.y / 2, box.size.z / 2 };
                 for (int i = 0; i < 3 && near <= far; i++)

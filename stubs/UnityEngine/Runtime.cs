@@ -179,7 +179,7 @@ namespace UnityEngine
             var name = Path.GetFileName(path);
             Object asset = Path.GetExtension(file).ToLowerInvariant() switch
             {
-                ".wav" => new AudioClip { name = name, length = WavLength(System.IO.File.ReadAllBytes(file)) },
+                ".wav" => new AudioClip { length = WavLength(System.IO.File.ReadAllBytes(file)) },
                 ".png" or ".jpg" => Texture2D.Decode(System.IO.File.ReadAllBytes(file)),
                 ".prefab" => Engine.Prefab(new GameObject(name)),
                 ".ttf" => new Font(),
