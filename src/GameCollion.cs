@@ -17,7 +17,7 @@ public class GameCollion : MonoBehaviour
 
 	private AudioSource audioSource;//音源
     private Transform canvas;
-    private Transform mainPanle;
+    private Transform mainPanel;
     private Animation button_Animation;
 	private Image button_REC;
 	private Image button_Language;
@@ -51,18 +51,18 @@ public class GameCollion : MonoBehaviour
 	public bool isIn = true;
     public bool islock = false;	
 	public Sprite[] lock_unlock;//0--解锁        1--锁定
-	void ABC()
+	void RestartBackCamera()
 	{
 		CameraDevice.Instance.Init (CameraDevice.CameraDirection.CAMERA_BACK);
 		CameraDevice.Instance.Start ();
-		StartCoroutine (des());
+		StartCoroutine (DestroyModelsLater());
 	}
 
-	IEnumerator des()
+	IEnumerator DestroyModelsLater()
 	{
 		yield return new WaitForSeconds (2f);
-		GameObject[] go1 = GameObject.FindGameObjectsWithTag ("Model");
-		foreach (GameObject item in go1) {
+		GameObject[] models = GameObject.FindGameObjectsWithTag ("Model");
+		foreach (GameObject item in models) {
 			Destroy (item);
 		}
 	}
@@ -94,13 +94,13 @@ public class GameCollion : MonoBehaviour
         otherButton = (AudioClip)Resources.Load("OtherButton");
         canvas = GameObject.Find("Canvas").transform;
         timeOver = canvas.Find("TimeOver");
-        mainPanle = canvas.Find("MainPanel");
-		print (mainPanle.gameObject.name);
+        mainPanel = canvas.Find("MainPanel");
+		print (mainPanel.gameObject.name);
 		button_Animation =canvas.Find("MainPanel/Right").GetComponent<Animation>();
-		button_REC = mainPanle.Find("Right/btn_REC").GetComponent<Image>();
-		button_Language = mainPanle.Find("Right/btn_Language").GetComponent<Image>();
-		button_Lock = mainPanle.Find("Right/btn_Lock").GetComponent<Image>();
-		timeText = mainPanle.Find("Buttom/Text").GetComponent<Text> ();
+		button_REC = mainPanel.Find("Right/btn_REC").GetComponent<Image>();
+		button_Language = mainPanel.Find("Right/btn_Language").GetComponent<Image>();
+		button_Lock = mainPanel.Find("Right/btn_Lock").GetComponent<Image>();
+		timeText = mainPanel.Find("Buttom/Text").GetComponent<Text> ();
 		Logo = canvas.Find ("Logo");
 		arCamera = GameObject.Find("ARCamera").transform;
 		audioSources = (AudioSource[])FindObjectsOfType(typeof(AudioSource));
@@ -192,7 +192,7 @@ public class GameCollion : MonoBehaviour
 		if (miao == 60) 
 		{
 			miao = 0;
-		};
+		}
 			
 		// Past the half minute the minutes are lowered by one, because "F0" rounds rather than
 		// truncates. For example, 90 s gives 1.5 − 1 = 0.5, which shows as "1", and the seconds
@@ -207,7 +207,7 @@ public class GameCollion : MonoBehaviour
 		if (TimeScript.timer <= 0 && firstTime) 
 		{
 			timeOver.gameObject.SetActive (true);
-			StartCoroutine (Quat ());
+			StartCoroutine (QuitLater ());
 			firstTime = false;
 		}
 
@@ -236,7 +236,7 @@ public class GameCollion : MonoBehaviour
 		
 	}
 
-	IEnumerator Quat()
+	IEnumerator QuitLater()
 	{
 		yield return new WaitForSeconds (1f);
 		Application.Quit ();
@@ -254,7 +254,7 @@ public class GameCollion : MonoBehaviour
 		// branding and no buttons. WaitCanves puts both back after that frame.
 		Logo.gameObject.SetActive(true);
         audioSourcesForButton.PlayOneShot(otherButton);
-		mainPanle.gameObject.SetActive (false);
+		mainPanel.gameObject.SetActive (false);
 		StartCoroutine(ScreenshotManager.Save("MyScreenshot", "神笔涂鸦", true));
 		StartCoroutine (WaitCanves());
     }
@@ -264,7 +264,7 @@ public class GameCollion : MonoBehaviour
 		yield return new WaitForEndOfFrame ();
 
 		Logo.gameObject.SetActive(false);
-		mainPanle.gameObject.SetActive (true);
+		mainPanel.gameObject.SetActive (true);
 	}
 
 	public void ToPhotoMaker()
