@@ -18,9 +18,9 @@ public class ArLifangti : MonoBehaviour {
         canvas.SetActive(false);
         StartCoroutine(ScreenshotManager.Save("MyScreenshot", "zsdjytdyjtd", true));
         // Runs beside the save coroutine and turns the canvas back on after the end of the frame.
-        StartCoroutine(WaitCanves());
+        StartCoroutine(WaitCanvas());
     }
-    public IEnumerator WaitCanves()
+    public IEnumerator WaitCanvas()
     {
 		// Wait until the end of the frame (after every UI changes have been applied)
 		yield return new WaitForEndOfFrame();

@@ -251,15 +251,15 @@ public class GameCollion : MonoBehaviour
 	public void SaveScreen()
 	{
 		// The logo is shown and the panel hidden so the screenshot taken at end of frame has
-		// branding and no buttons. WaitCanves puts both back after that frame.
+		// branding and no buttons. WaitCanvas puts both back after that frame.
 		Logo.gameObject.SetActive(true);
         audioSourcesForButton.PlayOneShot(otherButton);
 		mainPanel.gameObject.SetActive (false);
 		StartCoroutine(ScreenshotManager.Save("MyScreenshot", "神笔涂鸦", true));
-		StartCoroutine (WaitCanves());
+		StartCoroutine (WaitCanvas());
     }
 
-	public IEnumerator WaitCanves()
+	public IEnumerator WaitCanvas()
 	{
 		yield return new WaitForEndOfFrame ();
 
