@@ -97,7 +97,7 @@ public class CamAround : MonoBehaviour
     {
         audioSource.PlayOneShot(otherButton);
         // Loads the scene by name, so "StartScene" must be in the build.
-        Application.LoadLevel("StartScene");
+        Application.LoadLevel(GameV.start_Scene);
     }
 
 	// Update is called once per frame

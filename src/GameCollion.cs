@@ -107,7 +107,7 @@ public class GameCollion : MonoBehaviour
 		foreach (AudioSource item in audioSources) {
 			// PlayerPrefs returns 0 when "SOUND" was never saved, so a first run starts with every
 			// source muted.
-			item.volume = PlayerPrefs.GetFloat ("SOUND");
+			item.volume = PlayerPrefs.GetFloat (GameV.soundKey);
 		}	
     }
 
@@ -415,7 +415,7 @@ public class GameCollion : MonoBehaviour
     public void BackStartScene()
     {
         audioSourcesForButton.PlayOneShot(otherButton);
-        Application.LoadLevel("StartScene");
+        Application.LoadLevel(GameV.start_Scene);
     }
 
 	public void Lock()
