@@ -10,7 +10,7 @@ public class CamAround : MonoBehaviour
     /// Pivot for spinning the current model: the stand's x and z with the model's own y, so the
     /// spin axis passes through the stand centre.
     /// </summary>
-    private Vector3 v3;
+    private Vector3 pivot;
     private Vector2 oldPosition;
     public GameObject[] threePlane;             //三个平面 Three planes
     private GameObject nowPlane;                //当前平面 Current plane
@@ -19,11 +19,11 @@ public class CamAround : MonoBehaviour
     /// Index of the current stand, always 0, 1 or 2. threePlane needs at least three entries, and
     /// each plane's first child is taken as its model.
     /// </summary>
-    private int num;                            //标记变量 The variable of the sign
+    private int standIndex;
     /// <summary>
     /// Target camera rotation, facing the current stand. Update eases toward it.
     /// </summary>
-    private Quaternion q;
+    private Quaternion targetRotation;
     private bool beginTagIsModel;               //物体是模型 The object is model
     /// <summary>
     /// 按钮点击音效 Button sound
@@ -41,12 +41,12 @@ public class CamAround : MonoBehaviour
         audioSource = GameObject.Find("Directional Light").GetComponent<AudioSource>();
         otherButton = Resources.Load("OtherButton")as AudioClip;
 
-        // num starts at 0, so the first stand is threePlane[0].
+        // standIndex starts at 0, so the first stand is threePlane[0].
         nowPlane = threePlane[0];
         nowModel = nowPlane.transform.GetChild(0).gameObject;
         
-        v3 = new Vector3(nowPlane.transform.position.x, nowModel.transform.position.y, nowPlane.transform.position.z);
-        q = Quaternion.LookRotation(threePlane[num].transform.position - this.transform.position, Vector3.up);
+        pivot = new Vector3(nowPlane.transform.position.x, nowModel.transform.position.y, nowPlane.transform.position.z);
+        targetRotation = Quaternion.LookRotation(threePlane[standIndex].transform.position - this.transform.position, Vector3.up);
 
 
 	}
@@ -57,18 +57,18 @@ public class CamAround : MonoBehaviour
     {
         audioSource.PlayOneShot(otherButton);
         // Steps forward 0→1→2→0. Right() and the D key step the other way, 0→2→1→0.
-        if (num != 2)
+        if (standIndex != 2)
         {
-            num++;
+            standIndex++;
         }
         else
         {
-            num = 0;
+            standIndex = 0;
         }
-        nowPlane = threePlane[num];
+        nowPlane = threePlane[standIndex];
         nowModel = nowPlane.transform.GetChild(0).gameObject;
-        v3 = new Vector3(nowPlane.transform.position.x, nowModel.transform.position.y, nowPlane.transform.position.z);
-        q = Quaternion.LookRotation(threePlane[num].transform.position - this.transform.position, Vector3.up);
+        pivot = new Vector3(nowPlane.transform.position.x, nowModel.transform.position.y, nowPlane.transform.position.z);
+        targetRotation = Quaternion.LookRotation(threePlane[standIndex].transform.position - this.transform.position, Vector3.up);
     }
     /// <summary>
     /// 向右按钮 Right button
@@ -76,18 +76,18 @@ public class CamAround : MonoBehaviour
     public void Right()
     {
         audioSource.PlayOneShot(otherButton);
-        if (num != 0)
+        if (standIndex != 0)
         {
-            num--;
+            standIndex--;
         }
         else
         {
-            num = 2;
+            standIndex = 2;
         }
-        nowPlane = threePlane[num];
+        nowPlane = threePlane[standIndex];
         nowModel = nowPlane.transform.GetChild(0).gameObject;
-        v3 = new Vector3(nowPlane.transform.position.x, nowModel.transform.position.y, nowPlane.transform.position.z);
-        q = Quaternion.LookRotation(threePlane[num].transform.position - this.transform.position, Vector3.up);
+        pivot = new Vector3(nowPlane.transform.position.x, nowModel.transform.position.y, nowPlane.transform.position.z);
+        targetRotation = Quaternion.LookRotation(threePlane[standIndex].transform.position - this.transform.position, Vector3.up);
         
     }
     /// <summary>
@@ -104,46 +104,46 @@ public class CamAround : MonoBehaviour
 	void Update () {
         // Each frame covers 10% of the remaining angle, so after 10 frames about 35% (0.9^10) is
         // left.
-        transform.rotation = Quaternion.Slerp(transform.rotation, q, 0.1f);
+        transform.rotation = Quaternion.Slerp(transform.rotation, targetRotation, 0.1f);
 
         #region 键盘操作版 Control keyboard
 
         // Keys only act once the camera's x rotation component matches the target to two decimals,
         // that is, once a turn has nearly settled.
-        if (Mathf.Abs(transform.rotation.x).ToString("f2") == Mathf.Abs(q.x).ToString("f2"))
+        if (Mathf.Abs(transform.rotation.x).ToString("f2") == Mathf.Abs(targetRotation.x).ToString("f2"))
         {
             //按a向右旋转90度按钮  PressKey【a】rotate 90 degrees
             if (Input.GetKeyDown(KeyCode.A))
             {
-                if (num != 2)
+                if (standIndex != 2)
                 {
-                    num++;
+                    standIndex++;
                 }
                 else
                 {
-                    num = 0;
+                    standIndex = 0;
                 }
-                nowPlane = threePlane[num];
+                nowPlane = threePlane[standIndex];
                 nowModel = nowPlane.transform.GetChild(0).gameObject;
-                v3 = new Vector3(nowPlane.transform.position.x, nowModel.transform.position.y, nowPlane.transform.position.z);
-                q = Quaternion.LookRotation(threePlane[num].transform.position - this.transform.position, Vector3.up);
+                pivot = new Vector3(nowPlane.transform.position.x, nowModel.transform.position.y, nowPlane.transform.position.z);
+                targetRotation = Quaternion.LookRotation(threePlane[standIndex].transform.position - this.transform.position, Vector3.up);
             }
             //按d向左旋转90度 PressKey【d】rotate -90 degrees   
             if (Input.GetKeyDown(KeyCode.D))
             {
-                if (num != 0)
+                if (standIndex != 0)
                 {
-                    num--;
+                    standIndex--;
                 }
                 else
                 {
-                    num = 2;
+                    standIndex = 2;
                 }
-                nowPlane = threePlane[num];
+                nowPlane = threePlane[standIndex];
                 nowModel = nowPlane.transform.GetChild(0).gameObject;
-                v3 = new Vector3(nowPlane.transform.position.x, nowModel.transform.position.y, nowPlane.transform.position.z);
-                print(v3);
-                q = Quaternion.LookRotation(threePlane[num].transform.position - this.transform.position, Vector3.up);
+                pivot = new Vector3(nowPlane.transform.position.x, nowModel.transform.position.y, nowPlane.transform.position.z);
+                print(pivot);
+                targetRotation = Quaternion.LookRotation(threePlane[standIndex].transform.position - this.transform.position, Vector3.up);
             }
 
             //按w向上看 PressKey【w】 looking up
@@ -175,12 +175,12 @@ public class CamAround : MonoBehaviour
             if (Input.GetKey(KeyCode.Q))
             {
                 // The axis is the plane's up, so the spin follows the current tilt.
-                nowModel.transform.RotateAround(v3, nowPlane.transform.up, 4);
+                nowModel.transform.RotateAround(pivot, nowPlane.transform.up, 4);
             }
             //按e模型顺时针旋转 PressKey【e】 Model  rotates clockwise
             if (Input.GetKey(KeyCode.E))
             {
-                nowModel.transform.RotateAround(v3, nowPlane.transform.up, -4);
+                nowModel.transform.RotateAround(pivot, nowPlane.transform.up, -4);
             }
         }
         #endregion
@@ -188,7 +188,7 @@ public class CamAround : MonoBehaviour
         #region 触摸屏操作的代码 Control touch panel
 
         // Touch shares the settled-turn gate with the keys.
-        if (Mathf.Abs(transform.rotation.x).ToString("f2") == Mathf.Abs(q.x).ToString("f2") && Input.touchCount != 0)
+        if (Mathf.Abs(transform.rotation.x).ToString("f2") == Mathf.Abs(targetRotation.x).ToString("f2") && Input.touchCount != 0)
         {
             Touch touch = Input.GetTouch(0);
             RaycastHit hit;
@@ -206,15 +206,12 @@ public class CamAround : MonoBehaviour
             //如果手指滑动触发 Touch slide trigger
             if (Input.GetTouch(0).phase == TouchPhase.Moved)
             {
-                //将触摸的偏移值赋给一个二维向量   The value of the offset touch assigned to a two-dimensional vector
-                Vector2 m2 = touch.deltaPosition;
-                
                 //判断位置是否有改变，如果为水平方向   Judge whether the position has changed,if is the horizontal
                 if (Mathf.Abs((Input.GetTouch(0).position.x - oldPosition.x) / (Input.GetTouch(0).position.y - oldPosition.y)) > 1)
                 {
                     // The spin is a sixth of the horizontal move in degrees: a 60-pixel swipe
                     // turns 10 degrees.
-                    nowModel.transform.RotateAround(v3, nowPlane.transform.up, m2.x / 6);
+                    nowModel.transform.RotateAround(pivot, nowPlane.transform.up, touch.deltaPosition.x / 6);
                 }
                 else
                 {
