@@ -22,9 +22,9 @@ namespace Vuforia
         private bool keyixianshi = true;
 
         CameraDevice.CameraDirection cameraDirection;
-        InScreen[] iis;
+        InScreen[] corners;
 
-        private PictureColor pc;
+        private PictureColor quadColor;
         #endregion;
 
 
@@ -32,9 +32,9 @@ namespace Vuforia
         void Start()
         {
             
-            pc = PictureColor.Blue;
-            // Update indexes iis[0] to iis[3], so at least four InScreen children are required.
-            iis = GetComponentsInChildren<InScreen>();
+            quadColor = PictureColor.Blue;
+            // Update indexes corners[0] to corners[3], so at least four InScreen children are required.
+            corners = GetComponentsInChildren<InScreen>();
             mTrackableBehaviour = GetComponent<TrackableBehaviour>();
             if (mTrackableBehaviour)
             {
@@ -55,52 +55,52 @@ namespace Vuforia
                     
                     // Any marker visible but not all four: a fully transparent guide turns pink;
                     // all four visible: a pink guide is hidden.
-                    if (iis[0].isOnVisible || iis[1].isOnVisible || iis[2].isOnVisible || iis[3].isOnVisible)
+                    if (corners[0].isOnVisible || corners[1].isOnVisible || corners[2].isOnVisible || corners[3].isOnVisible)
                     {
-                        if (iis[0].isOnVisible && iis[1].isOnVisible && iis[2].isOnVisible && iis[3].isOnVisible)
+                        if (corners[0].isOnVisible && corners[1].isOnVisible && corners[2].isOnVisible && corners[3].isOnVisible)
                         {
-                            if (pc != PictureColor.Blue)
+                            if (quadColor != PictureColor.Blue)
                             {
                                 transform.FindChild("Quad").gameObject.GetComponent<MeshRenderer>().material.SetColor("_Color",new Color(1,1,1,0));
-                                pc = PictureColor.NoColor;
+                                quadColor = PictureColor.NoColor;
                             }
                         }
-                        else if (pc == PictureColor.NoColor)
+                        else if (quadColor == PictureColor.NoColor)
                         {
                             transform.FindChild("Quad").gameObject.GetComponent<MeshRenderer>().material.SetColor("_Color", new Color(1, 1, 1, 0.5f));
                             transform.FindChild("Quad").gameObject.GetComponent<MeshRenderer>().material.SetTexture("_MainTex",Resources.Load("Pink") as Texture);
-                            pc = PictureColor.Pink;
+                            quadColor = PictureColor.Pink;
                         }
                     }
                     else
                     {
 
-                        if (pc != PictureColor.NoColor)
+                        if (quadColor != PictureColor.NoColor)
                         {
                             transform.FindChild("Quad").gameObject.GetComponent<MeshRenderer>().material.SetColor("_Color", new Color(1, 1, 1, 0));
-                            pc = PictureColor.NoColor;
+                            quadColor = PictureColor.NoColor;
                         }
                     }
                     // Loads only when tracking has set someInScreen and all four markers are
                     // visible; LoadMainGameObject clears the flag at once, so a single load
                     // starts.
-                    if (someInScreen && iis[0].isOnVisible&& iis[1].isOnVisible && iis[2].isOnVisible && iis[3].isOnVisible)
+                    if (someInScreen && corners[0].isOnVisible&& corners[1].isOnVisible && corners[2].isOnVisible && corners[3].isOnVisible)
                     {
                         
                         OnTrackingFound();
                         // On screens with a height/width ratio above 0.6 the Quad is shifted
                         // slightly along X.
-                        if ((float)Screen.height/(float)Screen.width >0.6f)
+                        if ((float)Screen.height / Screen.width >0.6f)
                         {
                            
                             transform.FindChild("Quad").gameObject.transform.localPosition = new Vector3(-0.006f, 0, 0);
                         }
 
-                        if (pc != PictureColor.Blue)
+                        if (quadColor != PictureColor.Blue)
                         {
                             transform.FindChild("Quad").gameObject.GetComponent<MeshRenderer>().material.SetColor("_Color", new Color(1, 1, 1, 0.5f));
                             transform.FindChild("Quad").gameObject.GetComponent<MeshRenderer>().material.SetTexture("_MainTex", Resources.Load("Blue") as Texture);
-                            pc = PictureColor.Blue;
+                            quadColor = PictureColor.Blue;
                         }
                     }
                     
@@ -109,7 +109,7 @@ namespace Vuforia
                 {
                     
                         transform.FindChild("Quad").gameObject.GetComponent<MeshRenderer>().material.SetColor("_Color", new Color(1, 1, 1, 0));
-                        pc = PictureColor.NoColor;
+                        quadColor = PictureColor.NoColor;
                 }
                 
 
@@ -232,7 +232,7 @@ namespace Vuforia
             thisModel = (GameObject)Instantiate(bundle.assetBundle.mainAsset);
             thisModel.transform.parent = this.gameObject.transform.FindChild("TruePos");
             CameraImageAccess[] imageComponents = GetComponentsInChildren<CameraImageAccess>();
-            CameraImageAccess_Child[] child = GetComponentsInChildren<CameraImageAccess_Child>();
+            CameraImageAccess_Child[] childImageComponents = GetComponentsInChildren<CameraImageAccess_Child>();
             foreach (CameraImageAccess item in imageComponents)
             {
 
@@ -240,7 +240,7 @@ namespace Vuforia
                 // Go makes each capture component paint the next camera frame onto the new model.
                 item.Go();
             }
-            foreach (CameraImageAccess_Child item in child)
+            foreach (CameraImageAccess_Child item in childImageComponents)
             {
 
                 item.mPlane = transform.FindChild("Quad").gameObject;
