@@ -50,7 +50,7 @@ public class CameraImageAccess : MonoBehaviour {
 	/// </summary>
 	public void OnTrackablesUpdated()
 	{   
-        bool f = true;
+        bool gotImage = true;
 		if (!m_RegisteredFormat)
 		{
 		    // The RGB888 frame format must be registered before GetCameraImage can return an image
@@ -60,15 +60,14 @@ public class CameraImageAccess : MonoBehaviour {
 		}
         if (m_CanCapture)
 		{	
-			CameraDevice cam = CameraDevice.Instance;
 			
-			image = cam.GetCameraImage(m_PixelFormat);
+			image = CameraDevice.Instance.GetCameraImage(m_PixelFormat);
                 if (image == null)
                 {
                     print("摄像头找不到画面");
                     // When no image is available the flag stays set, so capture is retried on the
                     // next update.
-                    f = false;
+                    gotImage = false;
                 }
                 else
                 {
@@ -159,10 +158,9 @@ public class CameraImageAccess : MonoBehaviour {
                 }
                 // Clearing someInScreen on the root handler stops it from starting another model
                 // load while this capture runs.
-                DefaultTrackableEventHandler_Color dthc = transform.root.GetComponent<DefaultTrackableEventHandler_Color>();
-                dthc.someInScreen = false;
+                transform.root.GetComponent<DefaultTrackableEventHandler_Color>().someInScreen = false;
                 
-                if (f)
+                if (gotImage)
                 {
                     m_CanCapture = false;
                     transform.localScale = Vector3.one;

@@ -51,7 +51,7 @@ public class CameraImageAccess_Child : MonoBehaviour {
 
 	public void OnTrackablesUpdated()
 	{
-        bool f = true;
+        bool gotImage = true;
 		// Unlike CameraImageAccess, the frame format is registered only once a capture has been
 		// requested.
 		if (!m_RegisteredFormat && m_CanCapture)
@@ -61,15 +61,14 @@ public class CameraImageAccess_Child : MonoBehaviour {
 		}
         if (m_CanCapture)
 		{	
-			CameraDevice cam = CameraDevice.Instance;
 			
 
 
-			image = cam.GetCameraImage(m_PixelFormat);
+			image = CameraDevice.Instance.GetCameraImage(m_PixelFormat);
                 if (image == null)
                 {
                     print("摄像头找不到画面");
-                    f = false;
+                    gotImage = false;
                 }
                 else
                 {
@@ -152,9 +151,8 @@ public class CameraImageAccess_Child : MonoBehaviour {
                         }
                     }
                 }
-                DefaultTrackableEventHandler_Color dthc = transform.root.GetComponent<DefaultTrackableEventHandler_Color>();
-                dthc.someInScreen = false;
-                if (f)
+                transform.root.GetComponent<DefaultTrackableEventHandler_Color>().someInScreen = false;
+                if (gotImage)
                 {
                     m_CanCapture = false;
                     transform.localScale = Vector3.one;
