@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Cycles through the help pages with wrap-around. dianSprites must be the same length as
-/// helpSprites, because num indexes both.
+/// helpSprites, because page indexes both.
 /// </summary>
 public class HelpScripts : MonoBehaviour {
 
@@ -13,7 +13,7 @@ public class HelpScripts : MonoBehaviour {
     public Image image;
     private AudioSource audioSource;
     private AudioClip otherButton;
-    int num = 0;
+    int page = 0;
     void Start()
     {
         // This looks up "Directional Light" with a capital L, while GameCollion looks up
@@ -27,7 +27,7 @@ public class HelpScripts : MonoBehaviour {
         audioSource.PlayOneShot(otherButton);
         // Going left from the first page wraps to the last page, and its dot is the only one left
         // active.
-        if (num == 0)
+        if (page == 0)
         {
             image.sprite = helpSprites[helpSprites.Length - 1];
             foreach (GameObject item in dianSprites)
@@ -35,23 +35,23 @@ public class HelpScripts : MonoBehaviour {
                 item.SetActive(false);
             }
             dianSprites[dianSprites.Length - 1].SetActive(true);
-            num = helpSprites.Length - 1;
+            page = helpSprites.Length - 1;
             return;
         }
-        num -= 1;
-        image.sprite = helpSprites[num];
-        foreach (GameObject item1 in dianSprites)
+        page -= 1;
+        image.sprite = helpSprites[page];
+        foreach (GameObject item in dianSprites)
         {
-            item1.SetActive(false);
+            item.SetActive(false);
         }
-        dianSprites[num].SetActive(true);
+        dianSprites[page].SetActive(true);
     }
 
     public void RightButton()
     {
         audioSource.PlayOneShot(otherButton);
         // Going right from the last page wraps to page 0.
-        if (num == (helpSprites.Length - 1))
+        if (page == (helpSprites.Length - 1))
         {
             image.sprite = helpSprites[0];
             foreach (GameObject item in dianSprites)
@@ -59,16 +59,16 @@ public class HelpScripts : MonoBehaviour {
                 item.SetActive(false);
             }
             dianSprites[0].SetActive(true);
-            num = 0;
+            page = 0;
             return;
         }
-        num += 1;
-        image.sprite = helpSprites[num];
-        foreach (GameObject item1 in dianSprites)
+        page += 1;
+        image.sprite = helpSprites[page];
+        foreach (GameObject item in dianSprites)
         {
-            item1.SetActive(false);
+            item.SetActive(false);
         }
-        dianSprites[num].SetActive(true);
+        dianSprites[page].SetActive(true);
 
     }
 
