@@ -51,7 +51,7 @@ public class GameCollion : MonoBehaviour
 	public bool isIn = true;
     public bool islock = false;	
 	public Sprite[] lock_unlock;//0--解锁        1--锁定
-	void RestartBackCamera()
+	void StartBackCamera()
 	{
 		CameraDevice.Instance.Init (CameraDevice.CameraDirection.CAMERA_BACK);
 		CameraDevice.Instance.Start ();
